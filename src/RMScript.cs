@@ -2,6 +2,13 @@ using System;
 
 public partial class RMScript : RandomMap
 {
+    private bool _bIsRepeat;
+    private bool _bIsElite;
+    private bool _bIsLegendary;
+    private bool _isMapCoop;
+    private int _mainPlayerId;
+    private int _coopPlayerId;
+
     public override void Main()
     {
         UtilsGT_PreInit();
