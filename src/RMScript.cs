@@ -16,7 +16,7 @@ public partial class RMScript : RandomMap
         SetStatusText("", 0.01f);
 
         _bIsRepeat = VariableGet("IsREPEAT", false);
-        _bIsElite = VariableGet("bIsELITE", false);
+        _bIsElite = VariableGet("IsELITE", false);
         _bIsLegendary = VariableGet("IsLEGENDARY", false);
 
         string scenarioFile = VariableGet("scenarioFile", "");

@@ -638,9 +638,9 @@ public partial class RMScript : RandomMap
                 List<string> lstAiMeleeMilitary = UtilsCH_GetMilitaryByAttackType(i, UnitAttackInfo.Melee);
                 List<string> lstAiRangeMilitary = UtilsCH_GetMilitaryByAttackType(i, UnitAttackInfo.Ranged);
 
-                // The DPS changes sit inside this loop, so they run once per human player. With
-                // two humans, each AI list receives two ModifyUnitDPS calls and two sets of
-                // toggles.
+                // The DPS reduction is made once for this AI; the toggles are set once per human
+                // player, each on that human's pop.
+                bool bDPSReduced = false;
                 for (int j = 0; j < cNumberPlayers; j++)
                 {
                     if (IsPlayerHuman(j))
@@ -650,8 +650,11 @@ public partial class RMScript : RandomMap
                         if (bIsLegendary)
                         {
                             // Slightly nerf our units if it's legendary, just so it's not too hard to get a Gold Medal
-                            UtilsCT_ModifyUnitDPS(i, lstAiMeleeMilitary, -0.20f, -0.20f, -0.20f, -0.20f, true);
-                            UtilsCT_ModifyUnitDPS(i, lstAiRangeMilitary, -0.20f, -0.20f, -0.20f, -0.20f, false);
+                            if (!bDPSReduced)
+                            {
+                                UtilsCT_ModifyUnitDPS(i, lstAiMeleeMilitary, -0.20f, -0.20f, -0.20f, -0.20f, true);
+                                UtilsCT_ModifyUnitDPS(i, lstAiRangeMilitary, -0.20f, -0.20f, -0.20f, -0.20f, false);
+                            }
                             // Age 2
                             UtilsCT_SetDPSPopCheckToggle(0.1f, lstAiMeleeMilitary, i, j, 30, true);  // Ax Pop 30
                             UtilsCT_SetDPSPopCheckToggle(0.1f, lstAiMeleeMilitary, i, j, 40, true);  // Ax Pop 40
@@ -681,8 +684,11 @@ public partial class RMScript : RandomMap
                                 dpsChange = -0.50f;
                             }
 
-                            UtilsCT_ModifyUnitDPS(i, lstAiMeleeMilitary, dpsChange, dpsChange, dpsChange, dpsChange, true);
-                            UtilsCT_ModifyUnitDPS(i, lstAiRangeMilitary, dpsChange, dpsChange, dpsChange, dpsChange, false);
+                            if (!bDPSReduced)
+                            {
+                                UtilsCT_ModifyUnitDPS(i, lstAiMeleeMilitary, dpsChange, dpsChange, dpsChange, dpsChange, true);
+                                UtilsCT_ModifyUnitDPS(i, lstAiRangeMilitary, dpsChange, dpsChange, dpsChange, dpsChange, false);
+                            }
                             // Age 1 Melee
                             UtilsCT_SetDPSPopCheckToggle(0.1f, lstAiMeleeMilitary, i, j, 30, true);  // Ax Pop 30
                             // Age 1 Range
@@ -706,8 +712,11 @@ public partial class RMScript : RandomMap
                         }
                         else
                         {
-                            UtilsCT_ModifyUnitDPS(i, lstAiMeleeMilitary, -0.30f, -0.30f, -0.30f, -0.30f, true);
-                            UtilsCT_ModifyUnitDPS(i, lstAiRangeMilitary, -0.30f, -0.30f, -0.30f, -0.30f, false);
+                            if (!bDPSReduced)
+                            {
+                                UtilsCT_ModifyUnitDPS(i, lstAiMeleeMilitary, -0.30f, -0.30f, -0.30f, -0.30f, true);
+                                UtilsCT_ModifyUnitDPS(i, lstAiRangeMilitary, -0.30f, -0.30f, -0.30f, -0.30f, false);
+                            }
                             // Age 2 Melee Nerf
                             UtilsCT_SetDPSPopCheckToggle(0.1f, lstAiMeleeMilitary, i, j, 40, true);  // Ax Pop 40
                             UtilsCT_SetDPSPopCheckToggle(0.05f, lstAiMeleeMilitary, i, j, 50, true); // Ax Pop 50
@@ -722,6 +731,7 @@ public partial class RMScript : RandomMap
                             // Age 3 Range Nerf
                             UtilsCT_SetDPSPopCheckToggle(0.1f, lstAiRangeMilitary, i, j, 70, false);  // Ax Pop 70
                         }
+                        bDPSReduced = true;
                     }
 
                 }

@@ -109,6 +109,7 @@ public class RMScriptTests
         Assert.Contains("Unforbid and Enable Unit: PlayerID=3, ProtoUnit=Ba_Civ_Villager", FindTrigger(map, "UtilsGT_MatchPlayerCivs").Effects.Select(e => e.ToString()));
         Assert.Equal("Unit Create: PlayerID=3, ProtoName=Ba_Bldg_Ziggurat, Location=262,0,205", Texts(FindTrigger(map, "P3_SetUpAgeBuildings").Effects));
         Assert.Equal(3, FindTrigger(map, "Force_Age_3_P3").Effects.Count);
+        Assert.Equal(16, Effects(map, "2").Count(e => e.Params.GetValueOrDefault("Delta") == "-0.3"));
     }
 
     [Fact]
@@ -160,7 +161,7 @@ public class RMScriptTests
     [Theory]
     [InlineData("IsLEGENDARY=true", "-0.2", 180, 800, 0, "", false)]
     [InlineData("IsREPEAT=true", "-0.2", 160, 500, 1, "480,900,1200,1800", false)]
-    [InlineData("IsREPEAT=true bIsELITE=true", "-0.5", 160, 500, 1, "480,900,1200,1800", true)]
+    [InlineData("IsREPEAT=true IsELITE=true", "-0.5", 160, 500, 1, "480,900,1200,1800", true)]
     [InlineData("IsREPEAT=true IsLEGENDARY=true", "-0.2", 180, 800, 2, "240,450,600,900", true)]
     public void AiEnemyTuning_ByDifficulty(string variables, string dps, int topPop, int marketAmount, int healthBoosts, string ageWaits, bool wallsToAge4)
     {
@@ -181,7 +182,7 @@ public class RMScriptTests
     [InlineData("Fri", "53,54,268,1502,1503,1504,302")]
     public void AiEnemyTuning_WallsAndTowersToAgeS_TakeTheCivsTechsOverAge4(string civ, string techIds)
     {
-        var map = NewMap("IsREPEAT=true", "bIsELITE=true", "SetWallsAndTowersToAgeS=true");
+        var map = NewMap("IsREPEAT=true", "IsELITE=true", "SetWallsAndTowersToAgeS=true");
         map.Players[2] = new HostPlayer(civ, 1, false);
         map.Main();
 
@@ -243,7 +244,7 @@ public class RMScriptTests
     [InlineData("lighting=Noon", "", "info: SetMapLighting: NonRandom: LightSet:[Noon]|lighting set: Noon")]
     [InlineData("IsREPEAT=true", "Minoan Crete", "info: SetMapLighting: Random: LightSet:[MinoanMorning]|lighting set: MinoanMorning")]
     [InlineData("IsREPEAT=true", "Aegean", "info: SetMapLighting: Random: LightSet:[Morning]|lighting set: Morning")]
-    [InlineData("bIsELITE=false", "", "")]
+    [InlineData("IsELITE=false", "", "")]
     [InlineData("UseDayNigthCycle=true", "", "info: SetDayNigthCycle: StartingTod:[1]|lighting set: Morning")]
     public void Lighting_FromTheVariableRandomOnRepeatOrADayNightCycle(string variable, string region, string expected)
     {
