@@ -429,7 +429,7 @@ public partial class RMScript : RandomMap
         {
             // The variable is read under this exact spelling, so the key in the map settings must
             // match it letter for letter.
-            SetDayNigthCycle(bIsRepeat);
+            SetDayNightCycle(bIsRepeat);
         }
         else
         {
@@ -585,7 +585,7 @@ public partial class RMScript : RandomMap
     /// 350: Evening
     /// </summary>
     /// <param name="bIsRepeat"></param>
-    private void SetDayNigthCycle(bool bIsRepeat)
+    private void SetDayNightCycle(bool bIsRepeat)
     {
         // A non-repeat match always starts at time-of-day 1, while repeat picks a random start.
         int startingTOD = bIsRepeat ? RandInt(1, 4) : 1;
