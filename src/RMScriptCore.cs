@@ -785,7 +785,7 @@ public partial class RMScript : RandomMap
                 {
                     SetWallsAndTowersToAgeS(i);
                 } 
-                else if (bIsElite | bIsLegendary)
+                else if (bIsElite || bIsLegendary)
                 {
                     // The player id in the name gives each AI player its own trigger. The tech
                     // effects that follow are added to this trigger.
@@ -820,15 +820,10 @@ public partial class RMScript : RandomMap
                         age3Wait = 600f;
                         age4Wait = 900f;
                     }
-                    TechLevelSet age1 = new TechLevelSet(1);
-                    TechLevelSet age2 = new TechLevelSet(2);
-                    TechLevelSet age3 = new TechLevelSet(3);
-                    TechLevelSet age4 = new TechLevelSet(4);
-
-                    UtilsCH_UpgradeTech(i, age1, age1Wait, true);
-                    UtilsCH_UpgradeTech(i, age2, age2Wait, true);
-                    UtilsCH_UpgradeTech(i, age3, age3Wait, true);
-                    UtilsCH_UpgradeTech(i, age4, age4Wait, true);
+                    UtilsCH_UpgradeTech(i, new TechLevelSet(1), age1Wait, true);
+                    UtilsCH_UpgradeTech(i, new TechLevelSet(2), age2Wait, true);
+                    UtilsCH_UpgradeTech(i, new TechLevelSet(3), age3Wait, true);
+                    UtilsCH_UpgradeTech(i, new TechLevelSet(4), age4Wait, true);
                 }
             }
         }
@@ -875,8 +870,7 @@ public partial class RMScript : RandomMap
         // Do not repeat. Do not quest.
         if (upgradeTech)
         {
-            TechLevelSet ageToHave = new TechLevelSet(age);
-            UtilsCH_UpgradeTech(playerId, ageToHave, 0);
+            UtilsCH_UpgradeTech(playerId, new TechLevelSet(age), 0);
         }
 
 
